@@ -1,0 +1,9 @@
+namespace Telnotra.Data.Queries
+{
+	/// <summary>
+	/// Text sort options.
+	/// </summary>
+	public enum SqlSortOptions
+	{
+	}
+}
