@@ -225,7 +225,10 @@ namespace Telnotra.Data.Commands
             if (!_allCommandsLoaded)
             {
                 // recarrega grupos
-                foreach (CommandGroupInfo groupInfo in _groupsLoaded)
+                // LoadGroup records again each group that returns commands, so the list starts anew
+                List<CommandGroupInfo> groups = _groupsLoaded;
+                _groupsLoaded = new List<CommandGroupInfo>();
+                foreach (CommandGroupInfo groupInfo in groups)
                 {
                     this.LoadGroup(groupInfo.Name, groupInfo.ConnectionString);
                 }

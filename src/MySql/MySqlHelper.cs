@@ -703,14 +703,15 @@ public class MySqlHelper : ISqlHelper
             }
             return dataReader;
         }
-        finally
+        catch
         {
-            // This runs before the caller reads anything, so when PrepareCommand had to open a
-            // closed connection, the returned reader is left on a closed connection.
+            // Only a failure closes the connection that PrepareCommand opened; on success the
+            // returned reader still needs it.
             if (mustCloseConnection)
             {
                 connection.Close();
             }
+            throw;
         }
     }
 
@@ -1812,8 +1813,8 @@ public class MySqlHelper : ISqlHelper
             if (tableNames?.Length > 0)
             {
                 // Default adapter source tables are named "Table", "Table1", "Table2" and so on,
-                // so the first name maps to "Table" and each later one appends its zero-based
-                // position plus one; three names map Table, Table1 and Table2.
+                // so the first name maps to "Table" and each later one to "Table" followed by its
+                // zero-based position plus one; three names map Table, Table1 and Table2.
                 var tableName = "Table";
                 for (var index = 0; index < tableNames.Length; index++)
                 {
@@ -1826,7 +1827,7 @@ public class MySqlHelper : ISqlHelper
                     dataAdapter.TableMappings.Add(tableName, tableNames[index]);
                     // The suffix is formatted with the invariant culture so the generated source
                     // table names do not depend on the thread culture.
-                    tableName += (index + 1).ToString(provider);
+                    tableName = "Table" + (index + 1).ToString(provider);
                 }
             }
 

@@ -68,10 +68,8 @@ namespace Telnotra.Data.MySql
 		/// <param name="value">Valor da configuração.</param>
 		private void Parse(string name, string value)
 		{
-			// Only lowercased, not trimmed, so a leading space such as "
-			// allowOpenMultipleConnections" in "x=1; allowOpenMultipleConnections=false" matches
-			// no case.
-			switch (name.ToLower())
+			// Trimmed and lowercased, so " AllowOpenMultipleConnections" after "x=1; " matches too.
+			switch (name.Trim().ToLower())
 			{
 				case "allow open multiple connections":
 				case "allowopenmultipleconnections":
