@@ -4,8 +4,8 @@
 set -euo pipefail
 
 here=$(cd "$(dirname "$0")" && pwd)
-port=${TELNOTRA_DB_PORT:-3306}
-dir=${TELNOTRA_DB_DIR:-/var/tmp/telnotra-mariadb}
+port=3306
+dir=/var/tmp/telnotra-mariadb
 sock=$dir/mysqld.sock
 
 if ! command -v mariadbd >/dev/null && [ ! -x /usr/sbin/mariadbd ]; then
