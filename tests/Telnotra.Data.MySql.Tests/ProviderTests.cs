@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.Common;
 using System.IO;
 using MySql.Data.MySqlClient;
-using Telnotra.Configuration;
 using Telnotra.Data.Queries;
 using Telnotra.Data.Wrappers;
 using Telnotra.Exceptions;
