@@ -38,8 +38,8 @@ namespace Telnotra.Data.MySql
 				}
 				return ret;
 			}
-            // Making ++ and -- through this property is a read, then a separate locked write, so
-            // concurrent updates can lose counts.
+            // ++ and -- through this property are one step only inside a lock on _syncOpenedConnections,
+            // as CreateConnection and FreeConnection take it.
             set
             {
                 lock (_syncOpenedConnections)
@@ -66,24 +66,27 @@ namespace Telnotra.Data.MySql
 		/// <exception cref="System.ApplicationException">Quando o valor de ConnectionString (na classe <see cref="App"/>) estiver nulo ou vazio.</exception>
         public DbConnection CreateConnection()
 		{
-			// The check and the later increment are separate steps, so two threads can both pass
+			// The check, the Open and the increment are one locked step, so no two threads both pass
 			// while the count is 0.
-			if (!_settings.AllowOpenMultipleConnections && OpenedConnections > 0)
+			lock (_syncOpenedConnections)
 			{
-				throw new TelnotraException(Telnotra.Data.MySql.Properties.Resources.CanNotOpenAnotherConnection);
+				if (!_settings.AllowOpenMultipleConnections && OpenedConnections > 0)
+				{
+					throw new TelnotraException(Telnotra.Data.MySql.Properties.Resources.CanNotOpenAnotherConnection);
+				}
+
+				String connectionString = ConnectionStringFactory.GetDefaultConnectionString();
+				if (string.IsNullOrEmpty(connectionString))
+				{
+					throw new System.ApplicationException(Telnotra.Data.MySql.Properties.Resources.NoConnectionStrings);
+				}
+
+				MySqlConnection connection = new MySqlConnection(connectionString);
+				// The count rises only after Open succeeds; a failed Open leaves it unchanged.
+				connection.Open();
+				OpenedConnections++;
+				return connection;
 			}
-
-			String connectionString = ConnectionStringFactory.GetDefaultConnectionString();
-            if (string.IsNullOrEmpty(connectionString))
-            {
-                throw new System.ApplicationException(Telnotra.Data.MySql.Properties.Resources.NoConnectionStrings);
-            }
-
-            MySqlConnection connection = new MySqlConnection(connectionString);
-			// The count rises only after Open succeeds; a failed Open leaves it unchanged.
-			connection.Open();
-			OpenedConnections++;
-			return connection;
 		}
 
         /// <summary>
@@ -94,24 +97,27 @@ namespace Telnotra.Data.MySql
         /// <exception cref="System.ArgumentException">Quando o connStringName não estiver registrado na seção connectionStrings do arquivo de configuração.</exception>
         public DbConnection CreateConnection(string connStringName)
         {
-            // Same limit as the default overload, shared through the static counter.
-            if (!_settings.AllowOpenMultipleConnections && OpenedConnections > 0)
+            // Same limit and lock as the default overload, shared through the static counter.
+            lock (_syncOpenedConnections)
             {
-                throw new TelnotraException(Telnotra.Data.MySql.Properties.Resources.CanNotOpenAnotherConnection);
-            }
+                if (!_settings.AllowOpenMultipleConnections && OpenedConnections > 0)
+                {
+                    throw new TelnotraException(Telnotra.Data.MySql.Properties.Resources.CanNotOpenAnotherConnection);
+                }
 
-            String connectionString = ConnectionStringFactory.GetConnectionString(connStringName);
-            if (string.IsNullOrEmpty(connectionString))
-            {
-                // A name with no registered connection string surfaces as ArgumentException here,
-                // not ApplicationException.
-                throw new ArgumentException(String.Format(Properties.Resources.ConnectionStringNameNotDefined, connStringName), "connStringName");
-            }
+                String connectionString = ConnectionStringFactory.GetConnectionString(connStringName);
+                if (string.IsNullOrEmpty(connectionString))
+                {
+                    // A name with no registered connection string surfaces as ArgumentException here,
+                    // not ApplicationException.
+                    throw new ArgumentException(String.Format(Properties.Resources.ConnectionStringNameNotDefined, connStringName), "connStringName");
+                }
 
-            MySqlConnection connection = new MySqlConnection(connectionString);
-            connection.Open();
-            OpenedConnections++;
-            return connection;
+                MySqlConnection connection = new MySqlConnection(connectionString);
+                connection.Open();
+                OpenedConnections++;
+                return connection;
+            }
         }
 
 		/// <summary>
@@ -171,10 +177,13 @@ namespace Telnotra.Data.MySql
             {
                 // Decrements only when this call closes an open connection. A connection closed
                 // elsewhere, or never opened by this provider, does not change the count.
-                if (connection.State != ConnectionState.Closed)
+                lock (_syncOpenedConnections)
                 {
-                    connection.Close();
-                    OpenedConnections--;
+                    if (connection.State != ConnectionState.Closed)
+                    {
+                        connection.Close();
+                        OpenedConnections--;
+                    }
                 }
                 // Closing and disposing are separate, so a caller can close and later reuse the
                 // connection object.

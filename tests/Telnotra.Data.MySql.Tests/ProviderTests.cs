@@ -3,6 +3,7 @@ using System.Configuration;
 using System.Data;
 using System.Data.Common;
 using System.IO;
+using System.Threading;
 using MySql.Data.MySqlClient;
 using Telnotra.Data.Queries;
 using Telnotra.Data.Wrappers;
@@ -37,6 +38,58 @@ namespace Telnotra.Data.MySql.Tests
 			Provider.FreeConnection(byDefault, true);
 			Provider.FreeConnection(byName, true);
 			Assert.Equal(before, MySqlProvider.OpenedConnections);
+		}
+
+		[Fact]
+		public void ParallelThreadsKeepTheCountAndTheSingleConnectionLimit()
+		{
+			int before = MySqlProvider.OpenedConnections;
+			OnThreads(16, () =>
+			{
+				for (int n = 0; n < 100; n++)
+				{
+					Provider.FreeConnection(Provider.CreateConnection(), true);
+				}
+			});
+			Assert.Equal(before, MySqlProvider.OpenedConnections);
+
+			var single = new MySqlProvider("allowOpenMultipleConnections=false");
+			int open = 0, most = 0;
+			OnThreads(16, () =>
+			{
+				try
+				{
+					DbConnection connection = single.CreateConnection();
+					int now = Interlocked.Increment(ref open);
+					lock (single) { most = Math.Max(most, now); }
+					Thread.Sleep(20);
+					Interlocked.Decrement(ref open);
+					single.FreeConnection(connection, true);
+				}
+				catch (TelnotraException)
+				{
+				}
+			});
+			Assert.Equal(1, most);
+			Assert.Equal(before, MySqlProvider.OpenedConnections);
+		}
+
+		/// <summary>
+		/// Starts the action on that many threads at once and waits for them all.
+		/// </summary>
+		static void OnThreads(int count, Action action)
+		{
+			var start = new Barrier(count);
+			var threads = new Thread[count];
+			for (int i = 0; i < count; i++)
+			{
+				threads[i] = new Thread(() => { start.SignalAndWait(); action(); });
+				threads[i].Start();
+			}
+			foreach (Thread thread in threads)
+			{
+				thread.Join();
+			}
 		}
 
 		[Theory]
