@@ -253,15 +253,21 @@ public class MySqlHelper : ISqlHelper
         // create the DataAdapter & DataSet
         using (var dataAdapter = new MySqlDataAdapter(command))
         {
-            dataSet = new DataSet();
-            dataAdapter.Fill(dataSet);
-            // detach the SqlParameters from the command object, so they can be used again
-            command.Parameters.Clear();
-            // Closes the connection only if PrepareCommand opened it, so a connection the caller
-            // opened stays open.
-            if (mustCloseConnection)
+            try
             {
-                connection.Close();
+                dataSet = new DataSet();
+                dataAdapter.Fill(dataSet);
+                // detach the SqlParameters from the command object, so they can be used again
+                command.Parameters.Clear();
+            }
+            finally
+            {
+                // Closes the connection only if PrepareCommand opened it, also when the query
+                // fails, so a connection the caller opened stays open.
+                if (mustCloseConnection)
+                {
+                    connection.Close();
+                }
             }
         }
         return dataSet;
@@ -509,17 +515,22 @@ public class MySqlHelper : ISqlHelper
         var command = new MySqlCommand();
         PrepareCommand(command, (MySqlConnection)connection, null, commandType, commandText, commandParameters,
             commandTimeout, out var commandState);
-        // finally, execute the command.
-        var retval = command.ExecuteNonQuery();
-        // detach the SqlParameters from the command object, so they can be used again.
-        command.Parameters.Clear();
-        // Closes the connection only if PrepareCommand opened it.
-        if (commandState)
+        try
         {
-            connection.Close();
+            // finally, execute the command.
+            var retval = command.ExecuteNonQuery();
+            // detach the SqlParameters from the command object, so they can be used again.
+            command.Parameters.Clear();
+            return retval;
         }
-
-        return retval;
+        finally
+        {
+            // Closes the connection only if PrepareCommand opened it, also when the command fails.
+            if (commandState)
+            {
+                connection.Close();
+            }
+        }
     }
     #endregion
 
@@ -1159,17 +1170,22 @@ public class MySqlHelper : ISqlHelper
         // create a command and prepare it for execution    
         var command = new MySqlCommand();
         PrepareCommand(command, (MySqlConnection)connection, null, commandType, commandText, commandParameters, commandTimeout, out var mustCloseConnection);
-        // execute the command & return the results
-        var retval = command.ExecuteScalar();
-        // detach the SqlParameters from the command object, so they can be used again
-        command.Parameters.Clear();
-        // Closes the connection only if PrepareCommand opened it.
-        if (mustCloseConnection)
+        try
         {
-            connection.Close();
+            // execute the command & return the results
+            var retval = command.ExecuteScalar();
+            // detach the SqlParameters from the command object, so they can be used again
+            command.Parameters.Clear();
+            return retval;
         }
-
-        return retval;
+        finally
+        {
+            // Closes the connection only if PrepareCommand opened it, also when the command fails.
+            if (mustCloseConnection)
+            {
+                connection.Close();
+            }
+        }
     }
     #endregion
 
@@ -1806,42 +1822,48 @@ public class MySqlHelper : ISqlHelper
         PrepareCommand(command, (MySqlConnection)connection, (MySqlTransaction)transaction, commandType, commandText, commandParameters,
             commandTimeout, out var mustCloseConnection);
 
-        // create the DataAdapter & DataSet
-        using (var dataAdapter = new MySqlDataAdapter(command))
+        try
         {
-            // Add the table mappings specified by the user
-            if (tableNames?.Length > 0)
+            // create the DataAdapter & DataSet
+            using (var dataAdapter = new MySqlDataAdapter(command))
             {
-                // Default adapter source tables are named "Table", "Table1", "Table2" and so on,
-                // so the first name maps to "Table" and each later one to "Table" followed by its
-                // zero-based position plus one; three names map Table, Table1 and Table2.
-                var tableName = "Table";
-                for (var index = 0; index < tableNames.Length; index++)
+                // Add the table mappings specified by the user
+                if (tableNames?.Length > 0)
                 {
-                    // A null or empty entry stops the fill before any data is read, because a
-                    // mapping to an empty name cannot be added.
-                    if ((tableNames[index] == null) || (tableNames[index].Length == 0))
+                    // Default adapter source tables are named "Table", "Table1", "Table2" and so on,
+                    // so the first name maps to "Table" and each later one to "Table" followed by its
+                    // zero-based position plus one; three names map Table, Table1 and Table2.
+                    var tableName = "Table";
+                    for (var index = 0; index < tableNames.Length; index++)
                     {
-                        throw new ArgumentException(Properties.Resources.TableNameMissingInArray, "tableNames");
+                        // A null or empty entry stops the fill before any data is read, because a
+                        // mapping to an empty name cannot be added.
+                        if ((tableNames[index] == null) || (tableNames[index].Length == 0))
+                        {
+                            throw new ArgumentException(Properties.Resources.TableNameMissingInArray, "tableNames");
+                        }
+                        dataAdapter.TableMappings.Add(tableName, tableNames[index]);
+                        // The suffix is formatted with the invariant culture so the generated source
+                        // table names do not depend on the thread culture.
+                        tableName = "Table" + (index + 1).ToString(provider);
                     }
-                    dataAdapter.TableMappings.Add(tableName, tableNames[index]);
-                    // The suffix is formatted with the invariant culture so the generated source
-                    // table names do not depend on the thread culture.
-                    tableName = "Table" + (index + 1).ToString(provider);
                 }
+
+                // Fill the DataSet using default values for DataTable names, etc.
+                dataAdapter.Fill(dataSet);
+
+                // detach the SqlParameters from the command object, so they can be used again
+                command.Parameters.Clear();
             }
-
-            // Fill the DataSet using default values for DataTable names, etc.
-            dataAdapter.Fill(dataSet);
-
-            // detach the SqlParameters from the command object, so they can be used again
-            command.Parameters.Clear();
         }
-        // Closes the connection only if PrepareCommand opened it; the transaction overload passes
-        // its own connection, which must already be open.
-        if (mustCloseConnection)
+        finally
         {
-            connection.Close();
+            // Closes the connection only if PrepareCommand opened it, also when the fill fails; the
+            // transaction overload passes its own connection, which must already be open.
+            if (mustCloseConnection)
+            {
+                connection.Close();
+            }
         }
     }
     #endregion
