@@ -167,17 +167,21 @@ namespace Telnotra.Data.Commands
         /// <summary>
         /// A definition replaces the stored one only when its Version is strictly higher. Equal
         /// versions keep the first loaded, so a later group with the same name and version does not
-        /// override it.
+        /// override it. The check and the set are one step under _syncRoot, so a load on another
+        /// thread cannot put an older version over a newer one.
         /// </summary>
         protected void LoadCommands(CommandDefinitionMap newCommands)
         {
-            foreach (KeyValuePair<string, CommandDefinition> pair in newCommands)
+            lock (_syncRoot)
             {
-                CommandDefinition cmdNew = pair.Value;
-                CommandDefinition cmdCurr = this.Get(cmdNew.Name);
-                if (cmdCurr == null || cmdCurr.Version < cmdNew.Version)
+                foreach (KeyValuePair<string, CommandDefinition> pair in newCommands)
                 {
-                    this.Set(cmdNew);
+                    CommandDefinition cmdNew = pair.Value;
+                    CommandDefinition cmdCurr = this.Get(cmdNew.Name);
+                    if (cmdCurr == null || cmdCurr.Version < cmdNew.Version)
+                    {
+                        this.Set(cmdNew);
+                    }
                 }
             }
         }
