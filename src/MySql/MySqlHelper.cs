@@ -328,7 +328,7 @@ public class MySqlHelper : ISqlHelper
         // The transaction's connection is never closed here; the transaction's owner controls its
         // lifetime.
         PrepareCommand(command, (MySqlConnection)transaction.Connection, (MySqlTransaction)transaction, commandType, commandText,
-            commandParameters, commandTimeout, out var commandState);
+            commandParameters, commandTimeout, out var mustCloseConnection);
         // create the DataAdapter & DataSet
         using (var dataAdapter = new MySqlDataAdapter(command))
         {
@@ -514,7 +514,7 @@ public class MySqlHelper : ISqlHelper
         // create a command and prepare it for execution
         var command = new MySqlCommand();
         PrepareCommand(command, (MySqlConnection)connection, null, commandType, commandText, commandParameters,
-            commandTimeout, out var commandState);
+            commandTimeout, out var mustCloseConnection);
         try
         {
             // finally, execute the command.
@@ -526,7 +526,7 @@ public class MySqlHelper : ISqlHelper
         finally
         {
             // Closes the connection only if PrepareCommand opened it, also when the command fails.
-            if (commandState)
+            if (mustCloseConnection)
             {
                 connection.Close();
             }
@@ -589,7 +589,7 @@ public class MySqlHelper : ISqlHelper
 
         // The connection belongs to the transaction and is left open.
         PrepareCommand(command, (MySqlConnection)transaction.Connection, (MySqlTransaction)transaction, commandType, commandText,
-                       commandParameters, commandTimeout, out var commandState);
+                       commandParameters, commandTimeout, out var mustCloseConnection);
         // finally, execute the command.
         var retval = command.ExecuteNonQuery();
         // detach the SqlParameters from the command object, so they can be used again.
