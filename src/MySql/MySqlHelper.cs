@@ -224,7 +224,7 @@ public class MySqlHelper : ISqlHelper
                                   string commandText,
                                   int commandTimeout = 0)
     {
-        return ExecuteDataset(connection, commandType, commandText, commandTimeout, (DbParameter[])null);
+        return ExecuteDataset(connection, commandType, commandText, commandTimeout, null);
     }
     /// <summary>
     /// Execute a <see cref="DataSet"/> <see cref="CommandType.Text" />
@@ -302,7 +302,7 @@ public class MySqlHelper : ISqlHelper
                                   string commandText,
                                   int commandTimeout  = 0)
     {
-        return ExecuteDataset(transaction, commandType, commandText, commandTimeout, (DbParameter[])null);
+        return ExecuteDataset(transaction, commandType, commandText, commandTimeout, null);
     }
     /// <summary>
     /// Execute a <see cref="SqlTransaction"/> <see cref="DataSet"/> <see cref="CommandType.Text" />
@@ -368,7 +368,7 @@ public class MySqlHelper : ISqlHelper
                                   string commandText,
                                   int commandTimeout = 0)
     {
-        return ExecuteDataset(wrapper, commandType, commandText, commandTimeout, (DbParameter[])null);
+        return ExecuteDataset(wrapper, commandType, commandText, commandTimeout, null);
     }
 
     /// <summary>
@@ -491,7 +491,7 @@ public class MySqlHelper : ISqlHelper
                                string commandText,
                                int commandTimeout = 0)
     {
-        return ExecuteNonQuery(connection, commandType, commandText, commandTimeout, (DbParameter[])null);
+        return ExecuteNonQuery(connection, commandType, commandText, commandTimeout, null);
     }
 
     /// <summary>
@@ -563,7 +563,7 @@ public class MySqlHelper : ISqlHelper
                                string commandText,
                                int commandTimeout = 0)
     {
-        return ExecuteNonQuery(transaction, commandType, commandText, commandTimeout, (DbParameter[])null);
+        return ExecuteNonQuery(transaction, commandType, commandText, commandTimeout, null);
     }
 
     /// <summary>
@@ -627,7 +627,7 @@ public class MySqlHelper : ISqlHelper
                                string commandText,
                                int commandTimeout = 0)
     {
-        return ExecuteNonQuery(wrapper, commandType, commandText, commandTimeout, (DbParameter[])null);
+        return ExecuteNonQuery(wrapper, commandType, commandText, commandTimeout, null);
     }
 
     /// <summary>
