@@ -145,8 +145,7 @@ public class MySqlHelper : ISqlHelper
     public DataSet ExecuteDataset(string connectionStringName,
                                   Command command)
     {
-        var dataSet = ExecuteDataset(connectionStringName, command.Type, command.Sql, command.Timeout, command.GetParams());
-        return dataSet;
+        return ExecuteDataset(connectionStringName, command.Type, command.Sql, command.Timeout, command.GetParams());
     }
 
     /// <summary>
@@ -206,8 +205,7 @@ public class MySqlHelper : ISqlHelper
     public DataSet ExecuteDataset(DbConnection connection,
                                   Command command)
     {
-        var dataSet = ExecuteDataset(connection, command.Type, command.Sql, command.Timeout, command.GetParams());
-        return dataSet;
+        return ExecuteDataset(connection, command.Type, command.Sql, command.Timeout, command.GetParams());
     }
 
     /// <summary>
@@ -284,8 +282,7 @@ public class MySqlHelper : ISqlHelper
     public DataSet ExecuteDataset(DbTransaction transaction,
                                   Command command)
     {
-        var dataSet = ExecuteDataset(transaction, command.Type, command.Sql, command.Timeout, command.GetParams());
-        return dataSet;
+        return ExecuteDataset(transaction, command.Type, command.Sql, command.Timeout, command.GetParams());
     }
 
     /// <summary>
@@ -350,8 +347,7 @@ public class MySqlHelper : ISqlHelper
     public DataSet ExecuteDataset(ISqlWrapper wrapper,
                                   Command command)
     {
-        var dataSet = ExecuteDataset(wrapper, command.Type, command.Sql, command.Timeout, command.GetParams());
-        return dataSet;
+        return ExecuteDataset(wrapper, command.Type, command.Sql, command.Timeout, command.GetParams());
     }
 
     /// <summary>
@@ -389,12 +385,11 @@ public class MySqlHelper : ISqlHelper
     {
         // A wrapper with a transaction runs on that transaction's connection; otherwise its
         // connection is used as given.
-        var dataSet = wrapper.Transaction == null
-                          ? ExecuteDataset(wrapper.Connection, commandType, commandText, commandTimeout,
-                                           commandParameters)
-                          : ExecuteDataset(wrapper.Transaction, commandType, commandText, commandTimeout,
-                                           commandParameters);
-        return dataSet;
+        return wrapper.Transaction == null
+                   ? ExecuteDataset(wrapper.Connection, commandType, commandText, commandTimeout,
+                                    commandParameters)
+                   : ExecuteDataset(wrapper.Transaction, commandType, commandText, commandTimeout,
+                                    commandParameters);
     }
     #endregion
 
@@ -409,8 +404,7 @@ public class MySqlHelper : ISqlHelper
     public int ExecuteNonQuery(string connectionStringName,
                                Command command)
     {
-        var rows = ExecuteNonQuery(connectionStringName, command.Type, command.Sql, command.Timeout, command.GetParams());
-        return rows;
+        return ExecuteNonQuery(connectionStringName, command.Type, command.Sql, command.Timeout, command.GetParams());
     }
 
     /// <summary>
@@ -473,8 +467,7 @@ public class MySqlHelper : ISqlHelper
     public int ExecuteNonQuery(DbConnection connection,
                                Command command)
     {
-        var rows = ExecuteNonQuery(connection, command.Type, command.Sql, command.Timeout, command.GetParams());
-        return rows;
+        return ExecuteNonQuery(connection, command.Type, command.Sql, command.Timeout, command.GetParams());
     }
 
     /// <summary>
@@ -545,8 +538,7 @@ public class MySqlHelper : ISqlHelper
     public int ExecuteNonQuery(DbTransaction transaction,
                                Command command)
     {
-        var rows = ExecuteNonQuery(transaction, command.Type, command.Sql, command.Timeout, command.GetParams());
-        return rows;
+        return ExecuteNonQuery(transaction, command.Type, command.Sql, command.Timeout, command.GetParams());
     }
 
     /// <summary>
@@ -609,8 +601,7 @@ public class MySqlHelper : ISqlHelper
     public int ExecuteNonQuery(ISqlWrapper wrapper,
                                Command command)
     {
-        var rows = ExecuteNonQuery(wrapper, command.Type, command.Sql, command.Timeout, command.GetParams());
-        return rows;
+        return ExecuteNonQuery(wrapper, command.Type, command.Sql, command.Timeout, command.GetParams());
     }
 
     /// <summary>
@@ -647,12 +638,11 @@ public class MySqlHelper : ISqlHelper
                                params DbParameter[] commandParameters)
     {
         // The transaction takes precedence over the wrapper's connection whenever it is set.
-        var rowsAffected = wrapper.Transaction == null
-                               ? ExecuteNonQuery(wrapper.Connection, commandType, commandText, commandTimeout,
-                                                 commandParameters)
-                               : ExecuteNonQuery(wrapper.Transaction, commandType, commandText, commandTimeout,
-                                                 commandParameters);
-        return rowsAffected;
+        return wrapper.Transaction == null
+                   ? ExecuteNonQuery(wrapper.Connection, commandType, commandText, commandTimeout,
+                                     commandParameters)
+                   : ExecuteNonQuery(wrapper.Transaction, commandType, commandText, commandTimeout,
+                                     commandParameters);
     }
     #endregion
 
@@ -736,8 +726,7 @@ public class MySqlHelper : ISqlHelper
     public DbDataReader ExecuteReader(string connectionStringName,
                                       Command command)
     {
-        var dataReader = ExecuteReader(connectionStringName, command.Type, command.Sql, command.Timeout, command.GetParams());
-        return dataReader;
+        return ExecuteReader(connectionStringName, command.Type, command.Sql, command.Timeout, command.GetParams());
     }
 
     /// <summary>
@@ -831,8 +820,7 @@ public class MySqlHelper : ISqlHelper
     public DbDataReader ExecuteReader(DbConnection connection,
                                       Command command)
     {
-        var dataReader = ExecuteReader(connection, command.Type, command.Sql, command.Timeout, command.GetParams());
-        return dataReader;
+        return ExecuteReader(connection, command.Type, command.Sql, command.Timeout, command.GetParams());
     }
 
     /// <summary>
@@ -906,8 +894,7 @@ public class MySqlHelper : ISqlHelper
     public DbDataReader ExecuteReader(DbTransaction transaction,
                                       Command command)
     {
-        var dataReader = ExecuteReader(transaction, command.Type, command.Sql, command.Timeout, command.GetParams());
-        return dataReader;
+        return ExecuteReader(transaction, command.Type, command.Sql, command.Timeout, command.GetParams());
     }
 
     /// <summary>
@@ -970,8 +957,7 @@ public class MySqlHelper : ISqlHelper
         Debug.Assert(transaction != null, Properties.Resources.TransactionIsNull);
         Debug.Assert(transaction.Connection != null, Properties.Resources.TransactionCommited);
         // pass through to protected overload indicating that the connection is owned by the caller    
-        var dataReader = ExecuteReader(transaction.Connection, transaction, commandType, commandText, commandParameters, SqlConnectionOwnership.External, commandTimeout);
-        return dataReader;
+        return ExecuteReader(transaction.Connection, transaction, commandType, commandText, commandParameters, SqlConnectionOwnership.External, commandTimeout);
     }
     #endregion
 
@@ -986,8 +972,7 @@ public class MySqlHelper : ISqlHelper
     public DbDataReader ExecuteReader(ISqlWrapper wrapper,
                                       Command command)
     {
-        var reader = ExecuteReader(wrapper, command.Type, command.Sql, command.Timeout, command.GetParams());
-        return reader;
+        return ExecuteReader(wrapper, command.Type, command.Sql, command.Timeout, command.GetParams());
     }
 
     /// <summary>
@@ -1046,12 +1031,11 @@ public class MySqlHelper : ISqlHelper
     {
         // Without a transaction the connection overload is used, so the caller keeps ownership of
         // the wrapper's connection.
-        var dataReader = wrapper.Transaction == null
-                             ? ExecuteReader(wrapper.Connection, commandType, commandText, commandTimeout,
-                                             commandParameters)
-                             : ExecuteReader(wrapper.Transaction, commandType, commandText, commandTimeout,
-                                             commandParameters);
-        return dataReader;
+        return wrapper.Transaction == null
+                   ? ExecuteReader(wrapper.Connection, commandType, commandText, commandTimeout,
+                                   commandParameters)
+                   : ExecuteReader(wrapper.Transaction, commandType, commandText, commandTimeout,
+                                   commandParameters);
     }
     #endregion
 
@@ -1067,8 +1051,7 @@ public class MySqlHelper : ISqlHelper
     public object ExecuteScalar(string connectionStringName,
                                 Command command)
     {
-        var result = ExecuteScalar(connectionStringName, command.Type, command.Sql, command.Timeout, command.GetParams());
-        return result;
+        return ExecuteScalar(connectionStringName, command.Type, command.Sql, command.Timeout, command.GetParams());
     }
 
     /// <summary>
@@ -1129,8 +1112,7 @@ public class MySqlHelper : ISqlHelper
     public object ExecuteScalar(DbConnection connection,
                                 Command command)
     {
-        var result = ExecuteScalar(connection, command.Type, command.Sql, command.Timeout, command.GetParams());
-        return result;
+        return ExecuteScalar(connection, command.Type, command.Sql, command.Timeout, command.GetParams());
     }
 
     /// <summary>
@@ -1201,8 +1183,7 @@ public class MySqlHelper : ISqlHelper
     public object ExecuteScalar(DbTransaction transaction,
                                 Command command)
     {
-        var result = ExecuteScalar(transaction, command.Type, command.Sql, command.Timeout, command.GetParams());
-        return result;
+        return ExecuteScalar(transaction, command.Type, command.Sql, command.Timeout, command.GetParams());
     }
 
     /// <summary>
@@ -1268,8 +1249,7 @@ public class MySqlHelper : ISqlHelper
     public object ExecuteScalar(ISqlWrapper wrapper,
                                 Command command)
     {
-        var result = ExecuteScalar(wrapper, command.Type, command.Sql, command.Timeout, command.GetParams());
-        return result;
+        return ExecuteScalar(wrapper, command.Type, command.Sql, command.Timeout, command.GetParams());
     }
 
     /// <summary>
@@ -1308,11 +1288,10 @@ public class MySqlHelper : ISqlHelper
                                 params DbParameter[] commandParameters)
     {
         // The transaction takes precedence over the wrapper's connection whenever it is set.
-        var result = wrapper.Transaction == null
-                         ? ExecuteScalar(wrapper.Connection, commandType, commandText, commandTimeout, commandParameters)
-                         : ExecuteScalar(wrapper.Transaction, commandType, commandText, commandTimeout,
-                                         commandParameters);
-        return result;
+        return wrapper.Transaction == null
+                   ? ExecuteScalar(wrapper.Connection, commandType, commandText, commandTimeout, commandParameters)
+                   : ExecuteScalar(wrapper.Transaction, commandType, commandText, commandTimeout,
+                                   commandParameters);
     }
     #endregion
 
