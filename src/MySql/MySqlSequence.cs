@@ -53,7 +53,7 @@ namespace Telnotra.Data.MySql
 		/// <summary>
 		/// Implementação de <see cref="ISequence.GetNextValue()"/>
 		/// </summary>
-		/// <remarks>Chama o método <see cref="ISequence.GetNextValue(ConnectionWrapper)"/>.</remarks>
+		/// <remarks>Chama o método <see cref="ISequence.GetNextValue(System.Data.Common.DbConnection)"/>.</remarks>
 		public Int64 GetNextValue()
 		{
             Int64 currValue = 0;
@@ -69,7 +69,7 @@ namespace Telnotra.Data.MySql
         /// <summary>
         /// Implementação de <see cref="ISequence.GetNextValue(string)"/>
         /// </summary>
-        /// <remarks>Chama o método <see cref="ISequence.GetNextValue(ConnectionWrapper)"/>.</remarks>
+        /// <remarks>Chama o método <see cref="ISequence.GetNextValue(System.Data.Common.DbConnection)"/>.</remarks>
         public Int64 GetNextValue(string connStringName)
         {
             Int64 currValue = 0;
@@ -81,7 +81,7 @@ namespace Telnotra.Data.MySql
         }
 
         /// <summary>
-		/// Implementação de <see cref="ISequence.GetNextValue(ConnectionWrapper)"/>
+		/// Implementação de <see cref="ISequence.GetNextValue(ISqlWrapper)"/>
 		/// </summary>
 		public Int64 GetNextValue(ISqlWrapper wrapper)
 		{
