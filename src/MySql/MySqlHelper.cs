@@ -286,7 +286,7 @@ public class MySqlHelper : ISqlHelper
     }
 
     /// <summary>
-    /// Execute a <see cref="SqlTransaction"/> <see cref="DataSet"/> <see cref="CommandType.Text" />
+    /// Execute a <see cref="MySqlTransaction"/> <see cref="DataSet"/> <see cref="CommandType.Text" />
     /// command with no parameters.
     /// </summary>
     /// <param name="transaction">The transaction used.</param>
@@ -302,7 +302,7 @@ public class MySqlHelper : ISqlHelper
         return ExecuteDataset(transaction, commandType, commandText, commandTimeout, null);
     }
     /// <summary>
-    /// Execute a <see cref="SqlTransaction"/> <see cref="DataSet"/> <see cref="CommandType.Text" />
+    /// Execute a <see cref="MySqlTransaction"/> <see cref="DataSet"/> <see cref="CommandType.Text" />
     /// command using the command parameters.
     /// </summary>
     /// <param name="transaction">The transaction used.</param>
@@ -730,7 +730,7 @@ public class MySqlHelper : ISqlHelper
     }
 
     /// <summary>
-    /// Executes a <see cref="DbDataReader"> and converts it to type <paramref name="type"/>.
+    /// Executes a <see cref="DbDataReader"/> and converts it to type <paramref name="type"/>.
     /// </summary>
     /// <param name="connectionStringName">The connection string name used for the query.</param>
     /// <param name="command">The command to execute.</param>
@@ -824,7 +824,7 @@ public class MySqlHelper : ISqlHelper
     }
 
     /// <summary>
-    /// Executes a <see cref="DbDataReader"> and converts it to type <paramref name="type"/>.
+    /// Executes a <see cref="DbDataReader"/> and converts it to type <paramref name="type"/>.
     /// </summary>
     /// <param name="connection">The connection.</param>
     /// <param name="command">The command.</param>
@@ -898,7 +898,7 @@ public class MySqlHelper : ISqlHelper
     }
 
     /// <summary>
-    /// Executes a <see cref="IDbDataReader"> and converts it to type <paramref name="type"/>,
+    /// Executes a <see cref="DbDataReader"/> and converts it to type <paramref name="type"/>,
     /// in a transaction.
     /// </summary>
     /// <param name="transaction">The transaction.</param>
@@ -976,7 +976,7 @@ public class MySqlHelper : ISqlHelper
     }
 
     /// <summary>
-    /// Executes a <see cref="DbDataReader">, based on the wrapper, and converts it to type <paramref name="type"/>.
+    /// Executes a <see cref="DbDataReader"/>, based on the wrapper, and converts it to type <paramref name="type"/>.
     /// </summary>
     /// <param name="wrapper">A wrapper that is either a connection or a transaction.</param>
     /// <param name="command">The command.</param>
