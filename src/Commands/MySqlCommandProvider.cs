@@ -36,7 +36,7 @@ namespace Telnotra.Data.Commands
         #region [ Classe Auxiliar para guarda referências dos grupos ]
         private class CommandGroupInfo
         {
-            public string ConnectionString { get; set; }
+            public string ConnectionStringName { get; set; }
             public string Name { get; set; }
         }
         #endregion
@@ -217,7 +217,7 @@ namespace Telnotra.Data.Commands
                 LoadCommands(commands);
                 // registra a informacao sobre os comandos carregados, para permitir um Reload completo
                 _groupsLoaded.Add(new CommandGroupInfo() { 
-                     Name = groupName, ConnectionString = connectionString 
+                     Name = groupName, ConnectionStringName = connectionString 
                 });
             }
         }
@@ -234,7 +234,7 @@ namespace Telnotra.Data.Commands
                 _groupsLoaded = new List<CommandGroupInfo>();
                 foreach (CommandGroupInfo groupInfo in groups)
                 {
-                    this.LoadGroup(groupInfo.Name, groupInfo.ConnectionString);
+                    this.LoadGroup(groupInfo.Name, groupInfo.ConnectionStringName);
                 }
             }
             else
